@@ -1,0 +1,9 @@
+using System.Windows;
+
+namespace PrivaNix
+{
+    public partial class App : Application
+    {
+
+    }
+}
