@@ -1,5 +1,6 @@
 using PrivaNix.Data;
 using PrivaNix.Fenetre;
+using PrivaNix.Properties;
 using PrivaNix.Window;
 using System.Windows;
 

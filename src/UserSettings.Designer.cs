@@ -1,3 +1,5 @@
+namespace PrivaNix.Properties
+{
 [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
 [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.VisualStudio.Editors.SettingsDesigner.SettingsSingleFileGenerator", "15.0.0.0")]
 public partial class UserSettings : global::System.Configuration.ApplicationSettingsBase {
@@ -25,4 +27,5 @@ public partial class UserSettings : global::System.Configuration.ApplicationSett
             this["FirstOpen"] = value;
         }
     }
+}
 }

@@ -10,7 +10,7 @@ namespace PrivaNix.Fenetre
     /// <summary>
     /// Logique d'interaction pour Createur_de_Carte.xaml
     /// </summary>
-    public partial class Createur_de_Carte : Window
+    public partial class Createur_de_Carte : System.Windows.Window
     {
         private List<Fiche_Eleve> SelectedEleve = new List<Fiche_Eleve>();
         /// <summary>

@@ -10,7 +10,7 @@ namespace PrivaNix.Fenetre
     /// <summary>
     /// Logique d'interaction pour Createur_de_Liste.xaml
     /// </summary>
-    public partial class Createur_de_Liste : Window
+    public partial class Createur_de_Liste : System.Windows.Window
     {
         private List<Fiche_Eleve> SelectedEleve = new List<Fiche_Eleve>();
         /// <summary>

@@ -9,7 +9,7 @@ namespace PrivaNix.Fenetre
     /// <summary>
     /// Logique d'interaction pour Creation_Club.xaml
     /// </summary>
-    public partial class Creation_Club : Window
+    public partial class Creation_Club : System.Windows.Window
     {
         internal Fiche_Club Fiche { get => fiche; set => fiche = value; }
         public MessageBoxResult Result = MessageBoxResult.Cancel;

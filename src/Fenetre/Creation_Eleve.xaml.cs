@@ -10,7 +10,7 @@ namespace PrivaNix.Fenetre
     /// <summary>
     /// Logique d'interaction pour Creation_Eleve.xaml
     /// </summary>
-    public partial class Creation_Eleve : Window
+    public partial class Creation_Eleve : System.Windows.Window
     {
         internal Fiche_Eleve Fiche { get => fiche; set => fiche = value; }
         public MessageBoxResult Result = MessageBoxResult.Cancel;

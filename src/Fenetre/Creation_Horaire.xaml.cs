@@ -14,7 +14,7 @@ namespace PrivaNix.Fenetre
     /// <summary>
     /// Logique d'interaction pour Creation_Horaire.xaml
     /// </summary>
-    public partial class Creation_Horaire : Window
+    public partial class Creation_Horaire : System.Windows.Window
     {
         /// <summary>
         /// Stays Cancel unless Valider is clicked, so a caller can tell a confirmed schedule from a

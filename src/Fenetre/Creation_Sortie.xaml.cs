@@ -10,7 +10,7 @@ namespace PrivaNix.Fenetre
     /// <summary>
     /// Logique d'interaction pour Creation_Sortie.xaml
     /// </summary>
-    public partial class Creation_Sortie : Window
+    public partial class Creation_Sortie : System.Windows.Window
     {
         public MessageBoxResult Result = MessageBoxResult.Cancel;
 

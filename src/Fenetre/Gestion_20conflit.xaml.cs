@@ -8,7 +8,7 @@ namespace PrivaNix.Fenetre
     /// <summary>
     /// Logique d'interaction pour Gestion_conflit.xaml
     /// </summary>
-    public partial class Gestion_Conflit : Window
+    public partial class Gestion_Conflit : System.Windows.Window
     {
         /// <summary>
         /// Parallel lists: entry i of the database list clashes with entry i of the import list, so

@@ -10,7 +10,7 @@ namespace PrivaNix.Fenetre
     /// <summary>
     /// Logique d'interaction pour Gestion_Adherents.xaml
     /// </summary>
-    public partial class Gestion_Adherents : Window
+    public partial class Gestion_Adherents : System.Windows.Window
     {
         /// <summary>
         /// Owned by the caller; it is read after closing, together with Resultat.

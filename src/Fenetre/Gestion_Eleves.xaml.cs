@@ -15,7 +15,7 @@ using System.Globalization;
 
 namespace PrivaNix.Fenetre
 {
-    public partial class Gestion_Eleves : Window
+    public partial class Gestion_Eleves : System.Windows.Window
     {
         /// <summary>
         /// Replaced on load by getActualYear, so this initial value only holds until the window has

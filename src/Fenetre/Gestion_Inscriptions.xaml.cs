@@ -12,7 +12,7 @@ namespace PrivaNix.Fenetre
     /// <summary>
     /// Logique d'interaction pour Gestion_Inscriptions.xaml
     /// </summary>
-    public partial class Gestion_Inscriptions : Window
+    public partial class Gestion_Inscriptions : System.Windows.Window
     {
         /// <summary>
         /// Clubs chosen in this dialog. RecreateList tests membership with Contains, so each club

@@ -12,7 +12,7 @@ namespace PrivaNix.Fenetre
     /// <summary>
     /// Logique d'interaction pour Gestion_SortieInscription.xaml
     /// </summary>
-    public partial class Gestion_SortieInscription : Window
+    public partial class Gestion_SortieInscription : System.Windows.Window
     {
         /// <summary>
         /// Outings chosen in this dialog. Selection is matched with Contains against the instances

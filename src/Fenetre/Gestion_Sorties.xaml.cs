@@ -15,7 +15,7 @@ namespace PrivaNix.Fenetre
     /// <summary>
     /// Logique d'interaction pour Gestion_Sorties.xaml
     /// </summary>
-    public partial class Gestion_Sorties : Window
+    public partial class Gestion_Sorties : System.Windows.Window
     {
         
         private List<Fiche_Sortie> SortieListe = new List<Fiche_Sortie>();

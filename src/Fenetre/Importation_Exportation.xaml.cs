@@ -18,7 +18,7 @@ using System.Globalization;
 
 namespace PrivaNix.Fenetre
 {
-    public partial class Importation_Exportation : Window
+    public partial class Importation_Exportation : System.Windows.Window
     {
         #region Constantes
 

@@ -17,7 +17,7 @@ namespace PrivaNix.Fenetre
     /// <summary>
     /// Logique d'interaction pour Gestion_Club.xaml
     /// </summary>
-    public partial class Gestion_Club : Window
+    public partial class Gestion_Club : System.Windows.Window
     {
         List<Fiche_Club> ClubListe = new List<Fiche_Club>();
         Dictionary<string, TVIClub> ListeTVI = new Dictionary<string, TVIClub>();

@@ -1,4 +1,3 @@
-using PrivaNix.Alert;
 using PrivaNix.Data;
 using iTextSharp.text;
 using iTextSharp.text.pdf;
@@ -1328,7 +1327,7 @@ namespace PrivaNix.File
         /// </summary>
         private static void CreateCardBackground(PdfContentByte canvas, float x, float y)
         {
-            canvas.SetRGBColorStroke(0, 0, 0);
+            canvas.SetRgbColorStroke(0, 0, 0);
             canvas.SetLineWidth(1);
 
             // In landscape the gradient axis is computed with x and y swapped and y measured from
