@@ -258,7 +258,9 @@ namespace PrivaNix.Fenetre
 
         private void Trie_Click(object sender, RoutedEventArgs e)
         {
-
+            var btn = sender as IDButton;
+            sorttype = btn.ID;
+            SortSortieList();
         }
 
         private void Info_Modifier_Click(object sender, RoutedEventArgs e)

@@ -19,9 +19,9 @@ namespace PrivaNix.File
 
         /// <summary>
         /// The registered name "IDList" differs from the property name, so XAML bindings must use
-        /// "IDList" rather than "ID". The metadata default is null for an int property.
+        /// "IDList" rather than "ID".
         /// </summary>
-        public static readonly DependencyProperty IDProperty = DependencyProperty.Register("IDList", typeof(int), typeof(IDButton), new UIPropertyMetadata(null));
+        public static readonly DependencyProperty IDProperty = DependencyProperty.Register("IDList", typeof(int), typeof(IDButton), new UIPropertyMetadata(0));
     }
 
     /* TreeViewItem Specialisé */
@@ -72,7 +72,7 @@ namespace PrivaNix.File
         /// Registered with owner type IDButton, not IDGrid, under the name "IDGrid"; two owners
         /// must not register the same name.
         /// </summary>
-        public static readonly DependencyProperty IDProperty = DependencyProperty.Register("IDGrid", typeof(int), typeof(IDButton), new UIPropertyMetadata(null));
+        public static readonly DependencyProperty IDProperty = DependencyProperty.Register("IDGrid", typeof(int), typeof(IDButton), new UIPropertyMetadata(0));
     }
 
     /* Rectangles à check */
@@ -133,7 +133,7 @@ namespace PrivaNix.File
         /// Check is stored separately from Showed; toggling the rectangle never updates this
         /// property.
         /// </summary>
-        public static readonly DependencyProperty IDProperty = DependencyProperty.Register("CheckRectangle", typeof(bool), typeof(IDButton), new UIPropertyMetadata(null));
+        public static readonly DependencyProperty IDProperty = DependencyProperty.Register("CheckRectangle", typeof(bool), typeof(IDButton), new UIPropertyMetadata(false));
     }
 
     /// <summary>
@@ -148,7 +148,7 @@ namespace PrivaNix.File
             // write and read.
             set { SetValue(ColonneTypeProperty, (int)value); }
         }
-        public static readonly DependencyProperty ColonneTypeProperty = DependencyProperty.Register("TypeColonne", typeof(int), typeof(IDButton), new UIPropertyMetadata(null));
+        public static readonly DependencyProperty ColonneTypeProperty = DependencyProperty.Register("TypeColonne", typeof(int), typeof(IDButton), new UIPropertyMetadata(0));
     }
 
     /// <summary>
@@ -168,11 +168,11 @@ namespace PrivaNix.File
             set { SetValue(PaymentProperty, value); }
         }
 
-        public static readonly DependencyProperty IDProperty = DependencyProperty.Register("IDList", typeof(int), typeof(TextBoxPayment), new UIPropertyMetadata(null));
+        public static readonly DependencyProperty IDProperty = DependencyProperty.Register("IDList", typeof(int), typeof(TextBoxPayment), new UIPropertyMetadata(0));
         /// <summary>
         /// Both properties share the owner TextBoxPayment, so their registered names must stay
         /// distinct.
         /// </summary>
-        public static readonly DependencyProperty PaymentProperty = DependencyProperty.Register("PaymentList", typeof(Payment), typeof(TextBoxPayment), new UIPropertyMetadata(null));
+        public static readonly DependencyProperty PaymentProperty = DependencyProperty.Register("PaymentList", typeof(Payment), typeof(TextBoxPayment), new UIPropertyMetadata(default(Payment)));
     }
 }

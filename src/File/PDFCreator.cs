@@ -196,7 +196,7 @@ namespace PrivaNix.File
             int nbpage = 0;
             System.Console.WriteLine(list.Count);
 
-            using (var memoryStream = new MemoryStream())
+            using (var fileStream = new FileStream(directory, FileMode.Create))
             {
                 // step 1: creation d'un document PDF
                 using (Document document = new Document(PAGE_SIZE, PAGE_MARGIN_LEFT, PAGE_MARGIN_RIGHT, PAGE_MARGIN_UP, PAGE_MARGIN_DOWN))
@@ -204,7 +204,7 @@ namespace PrivaNix.File
 
                     // step 2:
                     // On crée une instance de writer qui écoute le document dans un flux
-                    Writer = PdfWriter.GetInstance(document, new FileStream(directory, FileMode.Create));
+                    Writer = PdfWriter.GetInstance(document, fileStream);
 
                     // step 3 : on ouvre le document
                     document.Open();
@@ -581,7 +581,7 @@ namespace PrivaNix.File
             int depage = 0;
             bool recto = true;
 
-            using (var memoryStream = new MemoryStream())
+            using (var fileStream = new FileStream(directory, FileMode.Create))
             {
                 // step 1: creation d'un document PDF
                 using (Document document = new Document(PAGE_SIZE, PAGE_MARGIN_LEFT, PAGE_MARGIN_RIGHT, PAGE_MARGIN_UP, PAGE_MARGIN_DOWN))
@@ -589,7 +589,7 @@ namespace PrivaNix.File
 
                     // step 2:
                     // On crée une instance de writer qui écoute le document dans un flux
-                    Writer = PdfWriter.GetInstance(document, new FileStream(directory, FileMode.Create));
+                    Writer = PdfWriter.GetInstance(document, fileStream);
 
                     // step 3 : on ouvre le document
                     document.Open();
@@ -789,7 +789,7 @@ namespace PrivaNix.File
             Font clubFont = FontFactory.GetFont("Dosis-Light");
             Font helv = FontFactory.GetFont("Helvetica");
 
-            PdfPatternPainter pattern = canvas.CreatePattern(10f, 10f);
+            PdfPatternPainter pattern = canvas.CreatePattern(10f, 10f, null);
             pattern.SetLineWidth(1f);
             pattern.MoveTo(-1, 4);
             pattern.LineTo(6, 11);
@@ -879,7 +879,7 @@ namespace PrivaNix.File
             Font clubFont = FontFactory.GetFont("Dosis-Light");
             Font helv = FontFactory.GetFont("Helvetica");
 
-            PdfPatternPainter pattern = canvas.CreatePattern(10f, 10f);
+            PdfPatternPainter pattern = canvas.CreatePattern(10f, 10f, null);
             pattern.SetLineWidth(1f);
             pattern.MoveTo(-1, 4);
             pattern.LineTo(6, 11);
@@ -956,7 +956,7 @@ namespace PrivaNix.File
             int nbpage = 0;
 
 
-            using (var memoryStream = new MemoryStream())
+            using (var fileStream = new FileStream(directory, FileMode.Create))
             {
                 // step 1: creation d'un document PDF
                 using (Document document = new Document(PAGE_SIZE, PAGE_MARGIN_LEFT, PAGE_MARGIN_RIGHT, PAGE_MARGIN_UP, PAGE_MARGIN_DOWN))
@@ -964,7 +964,7 @@ namespace PrivaNix.File
 
                     // step 2:
                     // On crée une instance de writer qui écoute le document dans un flux
-                    Writer = PdfWriter.GetInstance(document, new FileStream(directory, FileMode.Create));
+                    Writer = PdfWriter.GetInstance(document, fileStream);
 
                     // step 3 : on ouvre le document
                     document.Open();
@@ -1157,7 +1157,7 @@ namespace PrivaNix.File
             Font clubFont = FontFactory.GetFont("Dosis-Light");
             Font helv = FontFactory.GetFont("Helvetica");
 
-            PdfPatternPainter pattern = canvas.CreatePattern(10f, 10f);
+            PdfPatternPainter pattern = canvas.CreatePattern(10f, 10f, null);
             pattern.SetLineWidth(1f);
             pattern.MoveTo(-1, 4);
             pattern.LineTo(6, 11);

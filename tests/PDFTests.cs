@@ -1,0 +1,57 @@
+using iTextSharp.text;
+using iTextSharp.text.pdf;
+using PrivaNix.Data;
+using PrivaNix.File;
+using System.Collections.Generic;
+using System.Linq;
+using Xunit;
+
+namespace PrivaNix.Tests
+{
+    [Collection("DataBase")]
+    public class PDFTests
+    {
+        private static List<Fiche_Eleve> Eleves(int n)
+        {
+            DataBase.Liste_Eleve = new List<Fiche_Eleve>();
+            for (int i = 0; i < n; i++)
+                DataBase.Liste_Eleve.Add(new Fiche_Eleve { Nom = "NOM" + i, Prenom = "Prenom" + i, Cl_Niveaux = 5, Cl_Groupe = 1 + i % 3 });
+            PDFCreator.ChangeFormat(PageSize.A4);
+            PDFCreator.SetMargin(10);
+            return DataBase.Liste_Eleve.ToList();
+        }
+
+        private static int Pages(string path)
+        {
+            Assert.NotEqual("", path);
+            PdfReader reader = new PdfReader(path);
+            reader.Close();
+            return reader.NumberOfPages;
+        }
+
+        [Fact]
+        public void FrontOnlyCardsFillA4PagesOfTen()
+        {
+            DataBase.Liste_Club = new List<Fiche_Club>();
+            Assert.Equal(2, Pages(PDFCreator.GenerateCardPDF(Eleves(11), CardType.FRONT_ONLY, CardInfo.NOM_PRENOM_CLASSE_CLUB)));
+        }
+
+        [Fact]
+        public void FrontBackCardsGiveRectoAndVersoPages()
+        {
+            DataBase.Liste_Club = new List<Fiche_Club>();
+            Assert.Equal(2, Pages(PDFCreator.GenerateCardPDF(Eleves(3), CardType.FRONT_BACK, CardInfo.NOM_PRENOM_CLASSE_CLUB)));
+        }
+
+        [Fact]
+        public void TimetableBacksHatchTheFreeWeekdays()
+        {
+            List<Fiche_Eleve> eleves = Eleves(1);
+            Fiche_Club club = new Fiche_Club { Nom = "Echecs", Adherent = { eleves[0] } };
+            club.Horaire.Creneaux.Add(new Creneau { Jour = Jour.Mardi, Hdebut = 12, Hfin = 13 });
+            DataBase.Liste_Club = new List<Fiche_Club> { club };
+            Assert.Equal(2, Pages(PDFCreator.GenerateCardPDF(eleves, CardType.FRONT_BACK, CardInfo.NOM_PRENOM_CLASSE_CLUB_HORAIRE)));
+            Assert.Equal(2, Pages(PDFCreator.GenerateCardPDF(eleves, CardType.FRONT_BACK, CardInfo.NOM_PRENOM_CLASSE_HORAIRE)));
+        }
+    }
+}
