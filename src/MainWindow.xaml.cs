@@ -230,7 +230,10 @@ namespace PrivaNix
         /// </summary>
         private void Document_Click(object sender, RoutedEventArgs e)
         {
-
+            var fenetre = new Createur_de_Liste();
+            Application.Current.MainWindow = fenetre;
+            this.Close();
+            fenetre.Show();
         }
         #endregion
         #region Boutton de droite

@@ -53,5 +53,17 @@ namespace PrivaNix.Tests
             Assert.Equal(2, Pages(PDFCreator.GenerateCardPDF(eleves, CardType.FRONT_BACK, CardInfo.NOM_PRENOM_CLASSE_CLUB_HORAIRE)));
             Assert.Equal(2, Pages(PDFCreator.GenerateCardPDF(eleves, CardType.FRONT_BACK, CardInfo.NOM_PRENOM_CLASSE_HORAIRE)));
         }
+
+        [Fact]
+        public void PupilListRunsOverAsManyPagesAsItTakes()
+        {
+            string path = PDFCreator.GenerateListPDF(Eleves(60));
+            PdfReader reader = new PdfReader(path);
+            string texte = string.Concat(Enumerable.Range(1, reader.NumberOfPages).Select(p => System.Text.Encoding.GetEncoding(1252).GetString(reader.GetPageContent(p))));
+            reader.Close();
+            Assert.True(reader.NumberOfPages > 1);
+            Assert.Contains("NOM0 Prenom0    5°1", texte);
+            Assert.Contains("NOM59 Prenom59    5°3", texte);
+        }
     }
 }

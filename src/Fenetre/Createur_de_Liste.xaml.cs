@@ -61,6 +61,7 @@ namespace PrivaNix.Fenetre
             }
             else
             {
+                PDFFileName = PDFCreator.GenerateListPDF(SelectedEleve);
                 WebBrowser1.Navigate(new Uri(PDFFileName));
             }
         }

@@ -242,6 +242,34 @@ namespace PrivaNix.File
         }
 
         /// <summary>
+        /// Écrit la liste des élèves dans l'ordre, une ligne par élève (nom, prénom et classe), au
+        /// format et aux marges de la page, sur autant de pages qu'il faut. Retourne le chemin du
+        /// PDF.
+        /// </summary>
+        public static string GenerateListPDF(List<Fiche_Eleve> list)
+        {
+            string directory; //Chemin de la destination
+
+            if (FirstPathUsed)
+                directory = Path.GetTempPath() + "Liste.pdf";
+            else
+                directory = Path.GetTempPath() + "Liste_.pdf";
+
+            using (var fileStream = new FileStream(directory, FileMode.Create))
+            {
+                using (Document document = new Document(PAGE_SIZE, PAGE_MARGIN_LEFT, PAGE_MARGIN_RIGHT, PAGE_MARGIN_UP, PAGE_MARGIN_DOWN))
+                {
+                    PdfWriter.GetInstance(document, fileStream);
+                    document.Open();
+                    foreach (Fiche_Eleve fe in list)
+                        document.Add(new Paragraph(fe.GetFullName() + "    " + fe.GetFullClasse()));
+                }
+            }
+            FirstPathUsed = !FirstPathUsed;
+            return directory;
+        }
+
+        /// <summary>
         /// Front-only cards put everything on one face. Each CardInfo value picks one of four front
         /// layouts, with or without a photo.
         /// </summary>
