@@ -543,11 +543,11 @@ namespace PrivaNix.Fenetre
                 {
                     if (w.SelectedSortie.Contains(f))
                     {
-                        if (!f.Participant.Contains(Selected)) f.Participant.Add(Selected);
+                        if (!f.Participant.Contains(Selected)) f.AddParticipant(Selected);
                     }
                     else
                     {
-                        if (f.Participant.Contains(Selected)) f.Participant.Remove(Selected);
+                        if (f.Participant.Contains(Selected)) f.RemoveParticipant(Selected);
                     }
                 }
             }
