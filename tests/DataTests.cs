@@ -97,6 +97,23 @@ namespace PrivaNix.Tests
         }
 
         [Fact]
+        public void SortKeysKeepClassesTogetherInLevelOrder()
+        {
+            List<Fiche_Eleve> eleves = new List<Fiche_Eleve>
+            {
+                new Fiche_Eleve { Nom = "A", Cl_Niveaux = 3, Cl_Groupe = 1 },
+                new Fiche_Eleve { Nom = "B", Cl_Niveaux = 6, Cl_Groupe = 2 },
+                new Fiche_Eleve { Nom = "C", Cl_Niveaux = 6, Cl_Groupe = 1, Cl_Complement = "A" },
+                new Fiche_Eleve { Nom = "D", Cl_Niveaux = 6, Cl_Groupe = 1 },
+                new Fiche_Eleve { Nom = "E", Cl_Niveaux = 6, Cl_Groupe = 1 },
+            };
+            eleves.Sort((x, y) => x.GetClasseCompare().CompareTo(y.GetClasseCompare()));
+            Assert.Equal("DECBA", string.Concat(eleves.ConvertAll(x => x.Nom)));
+            eleves.Sort((x, y) => x.GetNiveauCompare().CompareTo(y.GetNiveauCompare()));
+            Assert.Equal("BCDEA", string.Concat(eleves.ConvertAll(x => x.Nom)));
+        }
+
+        [Fact]
         public void FullClasseSplitsBackAsTheImportReadsIt()
         {
             Fiche_Eleve f = new Fiche_Eleve { Cl_Niveaux = 4, Cl_Groupe = 2, Cl_Complement = "Bilangue" };
