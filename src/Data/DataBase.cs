@@ -21,7 +21,7 @@ namespace PrivaNix.Data
         public static List<string> PathsPhoto = new List<string>();
         public static string FolderPhoto = "Photos";
         public static string FolderImport = "Importation";
-        public static string FileDataBase = "DataBase.xml";
+        private const string FileDataBase = "DataBase.xml";
         public static bool Loaded = false;
 
         /// <summary>
