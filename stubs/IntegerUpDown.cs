@@ -40,7 +40,7 @@ namespace Xceed.Wpf.Toolkit
             Button plus = new Button { Content = "+", Width = 20 };
             Button moins = new Button { Content = "-", Width = 20 };
             plus.Click += (s, e) => Value = (valeur ?? minimum) + 1;
-            moins.Click += (s, e) => Value = Math.Max((valeur ?? minimum) - 1, minimum);
+            moins.Click += (s, e) => Value = (valeur ?? minimum) - 1;
             Box.TextChanged += (s, e) => valeur = int.TryParse(Box.Text, out int n) ? Math.Max(n, minimum) : (int?)null;
             Box.LostFocus += (s, e) => Box.Text = valeur.ToString();
             DockPanel.SetDock(plus, Dock.Right);
