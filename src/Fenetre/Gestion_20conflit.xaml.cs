@@ -60,12 +60,16 @@ namespace PrivaNix.Fenetre
 
         private void Choix2_Click(object sender, RoutedEventArgs e)
         {
-            // The imported record takes the existing ID and the same list position, so references
-            // by ID and list order stay unchanged.
-            Fiche_Conflit_Importation[0].ID = Fiche_Conflit_DataBase[0].ID;
-            int index = DataBase.Liste_Eleve.IndexOf(Fiche_Conflit_DataBase[0]);
-            DataBase.Liste_Eleve.RemoveAt(index);
-            DataBase.Liste_Eleve.Insert(index, Fiche_Conflit_Importation[0]);
+            // The imported values are copied onto the existing record, which keeps its ID, its
+            // list position and its club and outing registrations.
+            var fiche = Fiche_Conflit_DataBase[0];
+            var import = Fiche_Conflit_Importation[0];
+            fiche.Nom = import.Nom;
+            fiche.Prenom = import.Prenom;
+            fiche.Adhesion = import.Adhesion;
+            fiche.Cl_Niveaux = import.Cl_Niveaux;
+            fiche.Cl_Groupe = import.Cl_Groupe;
+            fiche.Cl_Complement = import.Cl_Complement;
 
             Fiche_Conflit_DataBase.RemoveAt(0);
             Fiche_Conflit_Importation.RemoveAt(0);

@@ -90,6 +90,13 @@ namespace PrivaNix.Fenetre
         private void Add_Click(object sender, RoutedEventArgs e)
         {
             IDButton idButton = sender as IDButton;
+            // The plain Ajouter button under the list adds the selected row, through that row's
+            // own button.
+            if (idButton == null)
+            {
+                if (!(ListeEleveAjout.SelectedItem is ListViewItem item)) return;
+                idButton = (item.Content as Grid).Children[0] as IDButton;
+            }
 
             // Valid only while Liste_Eleve keeps the order from the last RecreateList; the list is
             // rebuilt right after each change.

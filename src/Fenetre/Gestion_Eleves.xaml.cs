@@ -328,6 +328,7 @@ namespace PrivaNix.Fenetre
             fiche.Cl_Niveaux = vendredi[InfoChange_Niveau.SelectedIndex];
             fiche.Cl_Groupe = InfoChange_Groupe.SelectedIndex + 1;
             fiche.Cl_Complement = InfoChange_Complement.Text;
+            DataBase.SaveDataBase();
 
             // The name is read before the tree is rebuilt, because rebuilding replaces every item
             // and resets the selection to the first pupil.
@@ -490,8 +491,9 @@ namespace PrivaNix.Fenetre
                     return;
             }
 
-            // Club and outing registrations are not touched here.
             DataBase.Liste_Eleve.Remove(Selected);
+            foreach (var club in DataBase.Liste_Club) club.Adherent.Remove(Selected);
+            foreach (var sortie in DataBase.Liste_Sortie) sortie.RemoveParticipant(Selected);
             DataBase.SaveDataBase();
             GetEleveList();
             SortEleveList();

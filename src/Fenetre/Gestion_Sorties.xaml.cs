@@ -297,6 +297,7 @@ namespace PrivaNix.Fenetre
                 // The cast throws if the DatePicker was cleared, since SelectedDate is then null.
                 fiche.Date = (DateTime)(InfoChange_Date.SelectedDate);
                 fiche.Participation = participation;
+                DataBase.SaveDataBase();
                 // The new name is kept before the tree is rebuilt so the edited outing can be
                 // reselected under its new place.
                 string tag = fiche.Nom;
@@ -477,10 +478,13 @@ namespace PrivaNix.Fenetre
                     // another member.
                     Selected.Reglements[Selected.Reglements.Keys.ToList()[textbox.ID]] = t;
 
-                    // Rebuilding the list replaces every textbox, including the one being typed
-                    // in, so keyboard focus leaves it after each valid number.
-                    RecreateAdherentsList();
-                    
+                    // Only this row is updated, as RecreateAdherentsList would show it: rebuilding
+                    // the list would replace the box being typed in.
+                    var row = textbox.Parent as Grid;
+                    (row.Children[0] as TextBlock).Foreground = new SolidColorBrush(t.Item3 ? Colors.Green : Colors.Red);
+                    foreach (var other in row.Children.OfType<TextBoxPayment>().Where(x => x != textbox))
+                        other.Text = "";
+                    DataBase.SaveDataBase();
                 }
             }
         }

@@ -606,11 +606,10 @@ namespace PrivaNix.Fenetre
 
 
 
-                // The ID is the roster count when the line is read. A conflicting line is not
-                // added, so the next line gets the same ID.
+                // The constructor gives an ID that no pupil of the roster has. A conflicting line
+                // is not added, so the next line gets the same ID.
                 Fiche_Eleve fiche = new Fiche_Eleve
                 {
-                    ID = DataBase.Liste_Eleve.Count,
                     AddTime = DateTime.Now
                 };
                 for (int i = 0; i < Colonnes.Count; i++)
@@ -700,7 +699,6 @@ namespace PrivaNix.Fenetre
 
                 Fiche_Eleve fiche = new Fiche_Eleve
                 {
-                    ID = DataBase.Liste_Eleve.Count,
                     AddTime = DateTime.Now
                 };
                 for (int i = 0; i < Colonnes.Count; i++)
@@ -808,14 +806,6 @@ namespace PrivaNix.Fenetre
                 // row carries the readable names.
                 dc.ColumnName = i.ToString();
                 dataTable.Columns.Add(dc);
-                // Column 0 becomes the primary key, so its values must be unique and non-null.
-                // When column 0 is a repeated field, for example CLASSE shared by two students,
-                // Rows.Add throws.
-                if (i == 0)
-                {
-                    DataColumn[] primary = {dc };
-                    dataTable.PrimaryKey = primary;
-                }
             }
 
             for (int i = -1; i < DataBase.Liste_Eleve.Count; i++)

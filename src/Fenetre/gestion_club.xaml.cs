@@ -216,6 +216,7 @@ namespace PrivaNix.Fenetre
             {
                 fiche.Nom = InfoChange_Nom.Text;
                 fiche.Horaire = selectedHoraire;
+                DataBase.SaveDataBase();
 
                 // The new name is kept because the rebuild selects the first club, and the edited
                 // club must be selected again afterwards.
