@@ -44,6 +44,31 @@ namespace PrivaNix.Tests
         }
 
         [Fact]
+        public void FrontBackInsideCardsBreakPagesOfTen()
+        {
+            DataBase.Liste_Club = new List<Fiche_Club>();
+            string path = PDFCreator.GenerateCardPDF(Eleves(11), CardType.FRONT_BACK_INSIDE, CardInfo.NOM_PRENOM_CLASSE_CLUB);
+            Assert.Equal(2, Pages(path));
+            PdfReader reader = new PdfReader(path);
+            string page2 = System.Text.Encoding.GetEncoding(1252).GetString(reader.GetPageContent(2));
+            reader.Close();
+            Assert.Contains("NOM10", page2);
+        }
+
+        [Theory]
+        [InlineData(CardType.FRONT_ONLY)]
+        [InlineData(CardType.FRONT_BACK)]
+        [InlineData(CardType.FRONT_BACK_INSIDE)]
+        public void OneCardAcrossLeavesNoSpacing(CardType type)
+        {
+            DataBase.Liste_Club = new List<Fiche_Club>();
+            List<Fiche_Eleve> eleves = Eleves(3);
+            PDFCreator.SetMargin(60);
+            Assert.NotEqual("", PDFCreator.GenerateCardPDF(eleves, type, CardInfo.NOM_PRENOM_CLASSE_CLUB));
+            Assert.Equal(0, PDFCreator.PAGE_CARD_W_SPACING);
+        }
+
+        [Fact]
         public void TimetableBacksHatchTheFreeWeekdays()
         {
             List<Fiche_Eleve> eleves = Eleves(1);

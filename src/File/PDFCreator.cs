@@ -184,6 +184,9 @@ namespace PrivaNix.File
             // Leftover space is shared between the gaps. On A4: vertical (792 - 5 × 153) / 4 =
             // 6.75 pt and horizontal (545 - 2 × 242) / 1 = 61 pt.
             PAGE_CARD_W_SPACING = (PAGE_WIDTH - PAGE_MARGIN_LEFT - PAGE_MARGIN_RIGHT - PAGE_CARD_WIDTH * PAGE_NB_H_CARD) / (PAGE_NB_H_CARD - 1);
+            //Une seule carte sur un axe ne laisse aucun espacement sur cet axe
+            if (PAGE_NB_V_CARD == 1) PAGE_CARD_H_SPACING = 0;
+            if (PAGE_NB_H_CARD == 1) PAGE_CARD_W_SPACING = 0;
 
             float CARD_H_INC = PAGE_CARD_HEIGHT + PAGE_CARD_H_SPACING;
             // The step from one card origin to the next: card size plus gap. On A4 that is 159.75
@@ -596,6 +599,9 @@ namespace PrivaNix.File
             //Calcul de l'espacement minimale entre les cartes (au moins 5 pour etre découpé)
             PAGE_CARD_H_SPACING = (PAGE_HEIGHT - PAGE_MARGIN_DOWN - PAGE_MARGIN_UP - PAGE_CARD_HEIGHT * PAGE_NB_V_CARD) / (PAGE_NB_V_CARD - 1);
             PAGE_CARD_W_SPACING = (PAGE_WIDTH - PAGE_MARGIN_LEFT - PAGE_MARGIN_RIGHT - PAGE_CARD_WIDTH * PAGE_NB_H_CARD) / (PAGE_NB_H_CARD - 1);
+            //Une seule carte sur un axe ne laisse aucun espacement sur cet axe
+            if (PAGE_NB_V_CARD == 1) PAGE_CARD_H_SPACING = 0;
+            if (PAGE_NB_H_CARD == 1) PAGE_CARD_W_SPACING = 0;
 
             float CARD_H_INC = PAGE_CARD_HEIGHT + PAGE_CARD_H_SPACING;
             float CARD_W_INC = PAGE_CARD_WIDTH + PAGE_CARD_W_SPACING;
@@ -974,6 +980,9 @@ namespace PrivaNix.File
             //Calcul de l'espacement minimale entre les cartes (au moins 5 pour etre découpé)
             PAGE_CARD_H_SPACING = (PAGE_HEIGHT - PAGE_MARGIN_DOWN - PAGE_MARGIN_UP - PAGE_CARD_HEIGHT * PAGE_NB_V_CARD) / (PAGE_NB_V_CARD - 1);
             PAGE_CARD_W_SPACING = (PAGE_WIDTH - PAGE_MARGIN_LEFT - PAGE_MARGIN_RIGHT - PAGE_CARD_WIDTH * PAGE_NB_H_CARD) / (PAGE_NB_H_CARD - 1);
+            //Une seule carte sur un axe ne laisse aucun espacement sur cet axe
+            if (PAGE_NB_V_CARD == 1) PAGE_CARD_H_SPACING = 0;
+            if (PAGE_NB_H_CARD == 1) PAGE_CARD_W_SPACING = 0;
 
             float CARD_H_INC = PAGE_CARD_HEIGHT + PAGE_CARD_H_SPACING;
             float CARD_W_INC = PAGE_CARD_WIDTH + PAGE_CARD_W_SPACING;
@@ -1002,10 +1011,10 @@ namespace PrivaNix.File
 
                     for (int i = 0; i < list.Count; i++)
                     {
-                        int y_card = i / PAGE_NB_H_CARD; //Position de la carte abscisse (le numéro de la ligne = 3eme espace)
-                        int x_card = (i - nbpage * PAGE_NB_H_CARD * PAGE_NB_V_CARD) % PAGE_NB_H_CARD; //Position de la carte horizontal
+                        int y_card = (i - nbpage * PAGE_NB_H_CARD * PAGE_NB_V_CARD) / PAGE_NB_V_CARD; //Position de la carte abscisse (le numéro de la ligne = 3eme espace)
+                        int x_card = (i - nbpage * PAGE_NB_H_CARD * PAGE_NB_V_CARD) % PAGE_NB_V_CARD; //Position de la carte horizontal
                         float pos_x = PAGE_MARGIN_LEFT + CARD_W_INC * y_card;
-                        float pos_y = PAGE_HEIGHT - PAGE_MARGIN_UP - PAGE_CARD_HEIGHT - CARD_H_INC * x_card;
+                        float pos_y = PAGE_HEIGHT - PAGE_MARGIN_UP - CARD_H_INC * x_card;
                         CreateCard_FO(canv, list[i], ci, pos_x, pos_y);
                         if (y_card == PAGE_NB_H_CARD - 1 && x_card == PAGE_NB_V_CARD - 1)
                         {
