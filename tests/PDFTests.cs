@@ -36,11 +36,25 @@ namespace PrivaNix.Tests
             Assert.Equal(2, Pages(PDFCreator.GenerateCardPDF(Eleves(11), CardType.FRONT_ONLY, CardInfo.NOM_PRENOM_CLASSE_CLUB)));
         }
 
+        private static string PageText(string path, int page)
+        {
+            PdfReader reader = new PdfReader(path);
+            string text = System.Text.Encoding.GetEncoding(1252).GetString(reader.GetPageContent(page));
+            reader.Close();
+            return text;
+        }
+
         [Fact]
         public void FrontBackCardsGiveRectoAndVersoPages()
         {
-            DataBase.Liste_Club = new List<Fiche_Club>();
-            Assert.Equal(2, Pages(PDFCreator.GenerateCardPDF(Eleves(3), CardType.FRONT_BACK, CardInfo.NOM_PRENOM_CLASSE_CLUB)));
+            List<Fiche_Eleve> eleves = Eleves(3);
+            DataBase.Liste_Club = new List<Fiche_Club> { new Fiche_Club { Nom = "Echecs", Adherent = { eleves[0] } } };
+            string path = PDFCreator.GenerateCardPDF(eleves, CardType.FRONT_BACK, CardInfo.NOM_PRENOM_CLASSE_CLUB);
+            Assert.Equal(2, Pages(path));
+            // The verso lists the clubs and does not draw the front again
+            Assert.Contains("NOM0", PageText(path, 1));
+            Assert.Contains("Echecs", PageText(path, 2));
+            Assert.DoesNotContain("NOM0", PageText(path, 2));
         }
 
         [Fact]
@@ -49,21 +63,21 @@ namespace PrivaNix.Tests
             DataBase.Liste_Club = new List<Fiche_Club>();
             string path = PDFCreator.GenerateCardPDF(Eleves(11), CardType.FRONT_BACK_INSIDE, CardInfo.NOM_PRENOM_CLASSE_CLUB);
             Assert.Equal(2, Pages(path));
-            PdfReader reader = new PdfReader(path);
-            string page2 = System.Text.Encoding.GetEncoding(1252).GetString(reader.GetPageContent(2));
-            reader.Close();
-            Assert.Contains("NOM10", page2);
+            Assert.Contains("NOM10", PageText(path, 2));
         }
 
         [Theory]
-        [InlineData(CardType.FRONT_ONLY)]
-        [InlineData(CardType.FRONT_BACK)]
-        [InlineData(CardType.FRONT_BACK_INSIDE)]
-        public void OneCardAcrossLeavesNoSpacing(CardType type)
+        [InlineData(CardType.FRONT_ONLY, 60)]
+        [InlineData(CardType.FRONT_BACK, 60)]
+        [InlineData(CardType.FRONT_BACK_INSIDE, 60)]
+        [InlineData(CardType.FRONT_BACK, 200)]
+        [InlineData(CardType.FRONT_BACK_INSIDE, 200)]
+        public void OneCardAcrossLeavesNoSpacing(CardType type, float marge)
         {
             DataBase.Liste_Club = new List<Fiche_Club>();
             List<Fiche_Eleve> eleves = Eleves(3);
-            PDFCreator.SetMargin(60);
+            // A margin of 200 leaves less than one card's width: one card across all the same
+            PDFCreator.SetMargin(marge);
             Assert.NotEqual("", PDFCreator.GenerateCardPDF(eleves, type, CardInfo.NOM_PRENOM_CLASSE_CLUB));
             Assert.Equal(0, PDFCreator.PAGE_CARD_W_SPACING);
         }

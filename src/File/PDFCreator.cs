@@ -15,8 +15,8 @@ namespace PrivaNix.File
 
         public static Rectangle PAGE_SIZE = PageSize.A4;
         /// <summary>
-        /// Counts failed attempts across calls. GenerateCardPDF gives up once it reaches 5, so a
-        /// later run starting from a higher count gets fewer retries.
+        /// Counts the failed attempts of one generation. GenerateCardPDF gives up once it reaches
+        /// 5, and sets it back to 0 when the generation ends.
         /// </summary>
         public static int ERRORCount = 0;
         /// <summary>
@@ -130,7 +130,9 @@ namespace PrivaNix.File
             // total of 5 counted errors. After that an empty string is returned instead of a path.
             try
             {
-                return Try_GenerateCardPDF(list, ct, ci);
+                string path = Try_GenerateCardPDF(list, ct, ci);
+                ERRORCount = 0;
+                return path;
             }
             catch (System.Exception)
             {
@@ -140,8 +142,8 @@ namespace PrivaNix.File
                 FirstPathUsed = !FirstPathUsed;
                 if (ERRORCount < 5)
                     return GenerateCardPDF(list, ct, ci);
-                else
-                    return "";
+                ERRORCount = 0;
+                return "";
             }
         }
 
@@ -592,9 +594,9 @@ namespace PrivaNix.File
                 directory = Path.GetTempPath() + "CarteList_.pdf";
 
             //Calcul du nombre de carte par format
-            int PAGE_NB_V_CARD = (int)System.Math.Floor((double)((PAGE_HEIGHT - PAGE_MARGIN_DOWN - PAGE_MARGIN_UP) / PAGE_CARD_HEIGHT));
-            // Unlike the front-only layout, these counts have no minimum of 1.
-            int PAGE_NB_H_CARD = (int)System.Math.Floor((double)((PAGE_WIDTH - PAGE_MARGIN_LEFT - PAGE_MARGIN_RIGHT) / PAGE_CARD_WIDTH));
+            int PAGE_NB_V_CARD = System.Math.Max((int)System.Math.Floor((double)((PAGE_HEIGHT - PAGE_MARGIN_DOWN - PAGE_MARGIN_UP) / PAGE_CARD_HEIGHT)),1);
+            // As in the front-only layout, at least one card per axis.
+            int PAGE_NB_H_CARD = System.Math.Max((int)System.Math.Floor((double)((PAGE_WIDTH - PAGE_MARGIN_LEFT - PAGE_MARGIN_RIGHT) / PAGE_CARD_WIDTH)),1);
 
             //Calcul de l'espacement minimale entre les cartes (au moins 5 pour etre découpé)
             PAGE_CARD_H_SPACING = (PAGE_HEIGHT - PAGE_MARGIN_DOWN - PAGE_MARGIN_UP - PAGE_CARD_HEIGHT * PAGE_NB_V_CARD) / (PAGE_NB_V_CARD - 1);
@@ -701,10 +703,10 @@ namespace PrivaNix.File
                         CreateCard_FBI_Empty(canvas, fe, ci, x, y, false);
                         break;
                     case CardInfo.PHOTO_NOM_PRENOM_CLASSE_CLUB:
-                        CreateCard_FBI_Club(canvas, fe, ci, x, y, true);
+                        CreateCard_FB_Club(canvas, fe, ci, x, y, true);
                         break;
                     case CardInfo.NOM_PRENOM_CLASSE_CLUB:
-                        CreateCard_FBI_Club(canvas, fe, ci, x, y, false);
+                        CreateCard_FB_Club(canvas, fe, ci, x, y, false);
                         break;
                     case CardInfo.PHOTO_NOM_PRENOM_CLASSE_CLUB_HORAIRE:
                         CreateCard_FBI_Club_Horaire(canvas, fe, ci, x, y, true);
@@ -713,7 +715,7 @@ namespace PrivaNix.File
                         CreateCard_FBI_Club_Horaire(canvas, fe, ci, x, y, false);
                         break;
                     case CardInfo.PHOTO_NOM_PRENOM_CLASSE_HORAIRE:
-                        CreateCard_FBI_Horaire(canvas, fe, ci, x, y, true);
+                        CreateCard_FB_Horaire(canvas, fe, ci, x, y, true);
                         break;
                     case CardInfo.NOM_PRENOM_CLASSE_HORAIRE:
                         CreateCard_FB_Horaire(canvas, fe, ci, x, y, false);
@@ -974,8 +976,8 @@ namespace PrivaNix.File
                 directory = Path.GetTempPath() + "CarteList_.pdf";
 
             //Calcul du nombre de carte par format
-            int PAGE_NB_V_CARD = (int)System.Math.Floor((double)((PAGE_HEIGHT - PAGE_MARGIN_DOWN - PAGE_MARGIN_UP) / PAGE_CARD_HEIGHT));
-            int PAGE_NB_H_CARD = (int)System.Math.Floor((double)((PAGE_WIDTH - PAGE_MARGIN_LEFT - PAGE_MARGIN_RIGHT) / PAGE_CARD_WIDTH));
+            int PAGE_NB_V_CARD = System.Math.Max((int)System.Math.Floor((double)((PAGE_HEIGHT - PAGE_MARGIN_DOWN - PAGE_MARGIN_UP) / PAGE_CARD_HEIGHT)),1);
+            int PAGE_NB_H_CARD = System.Math.Max((int)System.Math.Floor((double)((PAGE_WIDTH - PAGE_MARGIN_LEFT - PAGE_MARGIN_RIGHT) / PAGE_CARD_WIDTH)),1);
 
             //Calcul de l'espacement minimale entre les cartes (au moins 5 pour etre découpé)
             PAGE_CARD_H_SPACING = (PAGE_HEIGHT - PAGE_MARGIN_DOWN - PAGE_MARGIN_UP - PAGE_CARD_HEIGHT * PAGE_NB_V_CARD) / (PAGE_NB_V_CARD - 1);
