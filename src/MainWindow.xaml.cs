@@ -81,18 +81,19 @@ namespace PrivaNix
             }
 
             // Sépare les lignes
-            string[] rawL = raw.Split(new string[] { System.Environment.NewLine }, System.StringSplitOptions.None);
+            string[] rawL = raw.Split(new string[] { "\r\n", "\n" }, System.StringSplitOptions.None);
+            // Sans deuxième ligne portant un 'V', la note ne donne pas de version
+            if (rawL.Length < 2 || !rawL[1].Contains("V"))
+                return;
 
             // Récupére la version
             string V = "";
             // Takes the text after the first 'V' on the second line; the version ends at the next
-            // space. With "Version V1.2 stable" there is no first 'V' match issue only if the line
-            // has a single 'V'.
+            // space or at the end of the line. The first 'V' of the line is taken, so the line must
+            // hold a single 'V'.
             string Pv = rawL[1].Split('V')[1];
             int c = 0;
-            // Assumes a space follows the version; without one the loop runs past the end of the
-            // string.
-            while (Pv[c] != ' ')
+            while (c < Pv.Length && Pv[c] != ' ')
             {
                 V += Pv[c];
                 c++;
@@ -135,10 +136,13 @@ namespace PrivaNix
                 if (i >= oldV.Length)
                     return true;
 
-                // int.Parse throws on non-numeric parts, and nothing here catches it.
-                if (int.Parse(newV[i]) > int.Parse(oldV[i]))
+                // A part that is not a number is not read as a newer version.
+                int n;
+                if (!int.TryParse(newV[i], out n))
+                    return false;
+                if (n > int.Parse(oldV[i]))
                     return true;
-                if (int.Parse(newV[i]) < int.Parse(oldV[i]))
+                if (n < int.Parse(oldV[i]))
                     return false;
             }
             // Equal versions, or a remote version with fewer parts like "1" against "1.0", are not

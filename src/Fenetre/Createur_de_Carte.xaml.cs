@@ -121,7 +121,7 @@ namespace PrivaNix.Fenetre
                 }
 
                 // GenerateCardPDF reports failure with an empty string, not an exception. The
-                // result is kept even then, and Button_Click_1 below only skips null.
+                // result is kept even then, and Button_Click_1 below skips null and empty.
                 PDFFileName = PDFCreator.GenerateCardPDF(SelectedEleve, CT, CardContent);
                 if (PDFFileName == "")
                 {
@@ -157,7 +157,7 @@ namespace PrivaNix.Fenetre
 
         private void Button_Click_1(object sender, RoutedEventArgs e)
         {
-            if (PDFFileName == null) return;
+            if (string.IsNullOrEmpty(PDFFileName)) return;
             // Passing the file to explorer.exe lets the shell open it with the default PDF viewer.
             System.Diagnostics.Process.Start("explorer.exe", PDFFileName);
         }

@@ -66,6 +66,12 @@ namespace PrivaNix.Fenetre
         {
             // Result becomes OK only here. Closing through Retour or the window frame leaves it at
             // Cancel, and the caller should then ignore Fiche.
+            // Un nom vide ou déjà pris ferait échouer l'arbre des clubs
+            if (InfoChange_Nom.Text == "" || DataBase.Liste_Club.Exists(x => x.Nom == InfoChange_Nom.Text))
+            {
+                MessageBox.Show("Le nom du club est vide ou déjà enregistré", "Attention", MessageBoxButton.OK, MessageBoxImage.Warning);
+                return;
+            }
             Result = MessageBoxResult.OK;
             fiche.Nom = InfoChange_Nom.Text;
             fiche.Horaire = horaire;

@@ -71,6 +71,12 @@ namespace PrivaNix.Fenetre
             // Niveau combo indexes 0 to 3 map to levels 6, 5, 4 and 3, in the same order as the
             // items.
             List<int> niveau = new List<int> { 6, 5, 4, 3 };
+            // Un nom vide ou un élève déjà enregistré ferait échouer l'arbre des élèves
+            if (InfoChange_Nom.Text == "" || DataBase.Liste_Eleve.Exists(x => x.Nom == InfoChange_Nom.Text && x.Prenom == InfoChange_Prenom.Text))
+            {
+                MessageBox.Show("Le nom est vide, ou un élève portant le même Nom et Prénom est déjà enregistré", "Attention", MessageBoxButton.OK, MessageBoxImage.Warning);
+                return;
+            }
             Result = MessageBoxResult.OK;
             fiche.Nom = InfoChange_Nom.Text;
             fiche.Prenom = InfoChange_Prenom.Text;

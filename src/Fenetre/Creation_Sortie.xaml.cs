@@ -88,10 +88,15 @@ namespace PrivaNix.Fenetre
 
         private void Validate_Click(object sender, RoutedEventArgs e)
         {
+            // Un nom vide ou déjà pris ferait échouer l'arbre des sorties, et une date effacée est nulle
+            if (InfoChange_Nom.Text == "" || InfoChange_Date.SelectedDate == null || DataBase.Liste_Sortie.Exists(x => x.Nom == InfoChange_Nom.Text))
+            {
+                MessageBox.Show("Le nom est vide ou déjà enregistré, ou la date n'est pas valide", "Attention", MessageBoxButton.OK, MessageBoxImage.Warning);
+                return;
+            }
             Result = MessageBoxResult.OK;
             Fiche.Nom = InfoChange_Nom.Text;
             Fiche.Participation = prix;
-            // SelectedDate is nullable; the cast throws if the user cleared the date.
             Fiche.Date = (DateTime)InfoChange_Date.SelectedDate;
 
             Close();

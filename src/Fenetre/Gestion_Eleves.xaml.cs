@@ -304,6 +304,8 @@ namespace PrivaNix.Fenetre
 
         private void Sauvegarder_Click(object sender, RoutedEventArgs e)
         {
+            if (Selected == null)
+                return;
             // This is the same object as Selected, so the edits below change the stored record in
             // place.
             var fiche = DataBase.Liste_Eleve[DataBase.Liste_Eleve.IndexOf(Selected)];
@@ -319,6 +321,12 @@ namespace PrivaNix.Fenetre
             if (listreture.Count != 0)
             {
                 MessageBox.Show("Un élève portant le même Nom et Prénom est déjà enregistré", "Attention", MessageBoxButton.OK, MessageBoxImage.Warning);
+                return;
+            }
+            // Un nom vide ferait échouer l'arbre des élèves
+            if (InfoChange_Nom.Text == "")
+            {
+                MessageBox.Show("Le nom de l'élève est vide", "Attention", MessageBoxButton.OK, MessageBoxImage.Warning);
                 return;
             }
 
@@ -480,6 +488,8 @@ namespace PrivaNix.Fenetre
         private void DeleteEleve_Click(object sender, RoutedEventArgs e)
         {
             EndSave();
+            if (Selected == null)
+                return;
 
             var name = Selected.GetFullName();
             // Only Yes continues. Cancel, No and a dismissed box leave the pupil in place.
@@ -494,6 +504,7 @@ namespace PrivaNix.Fenetre
             DataBase.Liste_Eleve.Remove(Selected);
             foreach (var club in DataBase.Liste_Club) club.Adherent.Remove(Selected);
             foreach (var sortie in DataBase.Liste_Sortie) sortie.RemoveParticipant(Selected);
+            Selected = null;
             DataBase.SaveDataBase();
             GetEleveList();
             SortEleveList();
@@ -503,6 +514,8 @@ namespace PrivaNix.Fenetre
 
         private void Inscriptions_Click(object sender, RoutedEventArgs e)
         {
+            if (Selected == null)
+                return;
             #region Load Inscriptions
             var twilightzone = DataBase.Liste_Club.Where(x => x.Adherent.Contains(Selected)).ToList();
             var w = new Gestion_Inscriptions { SelectedClub = twilightzone };
@@ -532,6 +545,8 @@ namespace PrivaNix.Fenetre
 
         private void InscriptionsSortie_Click(object sender, RoutedEventArgs e)
         {
+            if (Selected == null)
+                return;
 
             #region Load Inscriptions
             var twilightzone = DataBase.Liste_Sortie.Where(x => x.Participant.Contains(Selected)).ToList();

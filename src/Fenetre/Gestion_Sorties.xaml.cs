@@ -273,6 +273,8 @@ namespace PrivaNix.Fenetre
 
         private void Info_Sauvegarder_Click(object sender, RoutedEventArgs e)
         {
+            if (Selected == null)
+                return;
             // Lookup by reference: Selected is the same object held in DataBase.Liste_Sortie
             // because GetSortieList copies references, not the outings.
             var fiche = DataBase.Liste_Sortie[DataBase.Liste_Sortie.IndexOf(Selected)];
@@ -293,8 +295,13 @@ namespace PrivaNix.Fenetre
                     MessageBox.Show("Le format du prix n'est pas valide", "Attention", MessageBoxButton.OK, MessageBoxImage.Warning);
                     return;
                 }
+                // Un nom vide ferait échouer l'arbre des sorties, et une date effacée est nulle
+                if (InfoChange_Nom.Text == "" || InfoChange_Date.SelectedDate == null)
+                {
+                    MessageBox.Show("Le nom ou la date de la sortie n'est pas valide", "Attention", MessageBoxButton.OK, MessageBoxImage.Warning);
+                    return;
+                }
                 fiche.Nom = InfoChange_Nom.Text;
-                // The cast throws if the DatePicker was cleared, since SelectedDate is then null.
                 fiche.Date = (DateTime)(InfoChange_Date.SelectedDate);
                 fiche.Participation = participation;
                 DataBase.SaveDataBase();
@@ -398,7 +405,7 @@ namespace PrivaNix.Fenetre
         private void DeleteSortie_Click(object sender, RoutedEventArgs e)
         {
             // With nothing selected the prompt shows an empty name, and Remove(null) then finds
-            // nothing to delete.
+            // nothing to delete. The deleted outing is no longer the selected one.
             string nom = Selected != null ? Selected.Nom : "";
             var m = MessageBox.Show("Etes vous Sur de vouloir supprimer le club " + nom + " ?", "Attention suppression", MessageBoxButton.YesNoCancel, MessageBoxImage.Warning);
             // Closing the dialog counts as a refusal, like Cancel and No.
@@ -406,6 +413,7 @@ namespace PrivaNix.Fenetre
                 return;
 
             DataBase.Liste_Sortie.Remove(Selected);
+            Selected = null;
             DataBase.SaveDataBase();
 
             GetSortieList();

@@ -584,9 +584,8 @@ namespace PrivaNix.Fenetre
         {
             Fiche_Conflit_DataBase.Clear();
             Fiche_Conflit_Importation.Clear();
-            // Only "\r\n" ends a line: a file saved with bare "\n" line endings arrives as one
-            // line, and that line is skipped as the header, so nothing is imported.
-            string[] line = data.Split(new string[] { "\r\n" }, StringSplitOptions.None);
+            // "\r\n" or a bare "\n" ends a line.
+            string[] line = data.Split(new string[] { "\r\n", "\n" }, StringSplitOptions.None);
 
             int l = 0;
             foreach (string item in line)
@@ -636,13 +635,12 @@ namespace PrivaNix.Fenetre
                     }
                     else if (ce == ColonneExcel.DATE)
                     {
-                        // The pattern accepts '\' or '/' as the separator, but only '/' is used
-                        // for the split below. A date written with backslashes gives a single
-                        // part, and str[2] throws.
+                        // The pattern accepts '\' or '/' as the separator, and the split below
+                        // cuts on both.
                         Match m = Regex.Match(item2[i], @"(\d{2}[\\/]\d{2}[\\/]\d{4})");
                         if(m.Success)
                         {
-                            string[] str = m.Value.Split('/');
+                            string[] str = m.Value.Split('/', '\\');
                             // The parts are taken as day/month/year, so "15/09/2017" passes year
                             // 2017 and month 9.
                             fiche.Adhesion = GetActualYear(int.Parse(str[2]),int.Parse(str[1]));
@@ -721,8 +719,8 @@ namespace PrivaNix.Fenetre
                         Match m = Regex.Match(row[i].ToString(), @"(\d{2}[\\/]\d{2}[\\/]\d{4})");
                         if (m.Success)
                         {
-                            // The pattern also accepts '\' here, but the split uses only '/'.
-                            string[] str = m.Value.Split('/');
+                            // The pattern also accepts '\' here, and the split cuts on both.
+                            string[] str = m.Value.Split('/', '\\');
                             fiche.Adhesion = GetActualYear(int.Parse(str[2]), int.Parse(str[1]));
                         }
                         else

@@ -201,6 +201,8 @@ namespace PrivaNix.Fenetre
 
         private void Info_Sauvegarder_Click(object sender, RoutedEventArgs e)
         {
+            if (Selected == null)
+                return;
             Fiche_Club fiche = DataBase.Liste_Club[DataBase.Liste_Club.IndexOf(Selected)];
 
 
@@ -211,6 +213,11 @@ namespace PrivaNix.Fenetre
             if (tmpFiche.Count > 0)
             {
                 MessageBox.Show("Un Club portant le même Nom est déjà enregistré", "Attention", MessageBoxButton.OK, MessageBoxImage.Warning);
+            }
+            // Un nom vide ferait échouer l'arbre des clubs
+            else if (InfoChange_Nom.Text == "")
+            {
+                MessageBox.Show("Le nom du club est vide", "Attention", MessageBoxButton.OK, MessageBoxImage.Warning);
             }
             else
             {
@@ -347,6 +354,7 @@ namespace PrivaNix.Fenetre
                 case MessageBoxResult.OK:
                 case MessageBoxResult.Yes:
                     DataBase.Liste_Club.Remove(Selected);
+                    Selected = null;
                     DataBase.SaveDataBase();
                     GetClubList();
                     SortClubList();
@@ -362,6 +370,8 @@ namespace PrivaNix.Fenetre
         #region Gestion Inscrit&Liste
         private void Inscriptions_Click(object sender, RoutedEventArgs e)
         {
+            if (Selected == null)
+                return;
             List<Fiche_Eleve> tmplist = Selected.Adherent;
             Gestion_Adherents Popup = new Gestion_Adherents();
             Popup.SelectedEleve = tmplist;
