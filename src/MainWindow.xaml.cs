@@ -56,7 +56,7 @@ namespace PrivaNix
         /// <summary>
         /// Check les mise a jour
         /// </summary>
-        void CheckUpadte()
+        void CheckUpdate()
         {
             // Url du fichier ReleaseNote des mises a jours
             string url = @"https://updates.example/Note%20Mise%20A%20Jour.txt";
@@ -163,7 +163,7 @@ namespace PrivaNix
                 FirstOpen();
             // Runs on the UI thread, so the window waits for the download to finish.
             if (Settings.CheckForUpdate)
-                CheckUpadte();
+                CheckUpdate();
 
             // Load de la base De donné
             if (!DataBase.Loaded)

@@ -311,14 +311,14 @@ namespace PrivaNix.Fenetre
             var fiche = DataBase.Liste_Eleve[DataBase.Liste_Eleve.IndexOf(Selected)];
 
             //Récupération des données validées dans les champs de saisie:
-            var vendredi = new List<int> { 6, 5, 4, 3 };
+            var niveau = new List<int> { 6, 5, 4, 3 };
 
             // The selected record is excluded, so saving a pupil under their own unchanged name is
             // not flagged as a duplicate. Full names must stay unique because ListeTVI is keyed by
             // them.
-            var listreture = DataBase.Liste_Eleve.Where(x => x.Nom == InfoChange_Nom.Text && x.Prenom == InfoChange_Prenom.Text && x != fiche).ToList();
+            var homonymes = DataBase.Liste_Eleve.Where(x => x.Nom == InfoChange_Nom.Text && x.Prenom == InfoChange_Prenom.Text && x != fiche).ToList();
 
-            if (listreture.Count != 0)
+            if (homonymes.Count != 0)
             {
                 MessageBox.Show("Un élève portant le même Nom et Prénom est déjà enregistré", "Attention", MessageBoxButton.OK, MessageBoxImage.Warning);
                 return;
@@ -333,7 +333,7 @@ namespace PrivaNix.Fenetre
             fiche.Nom = InfoChange_Nom.Text;
             fiche.Prenom = InfoChange_Prenom.Text;
             fiche.Adhesion = InfoChange_Adhesion.Text;
-            fiche.Cl_Niveaux = vendredi[InfoChange_Niveau.SelectedIndex];
+            fiche.Cl_Niveaux = niveau[InfoChange_Niveau.SelectedIndex];
             fiche.Cl_Groupe = InfoChange_Groupe.SelectedIndex + 1;
             fiche.Cl_Complement = InfoChange_Complement.Text;
             DataBase.SaveDataBase();
@@ -378,10 +378,10 @@ namespace PrivaNix.Fenetre
             // This maps a stored level to a combo index. Level 6 is index 0, 5 is 1, 4 is 2 and 3
             // is 3, and levels 0 to 2 fall back to index 0. Cl_Niveaux must be between 0 and 6, or
             // the lookup throws.
-            var vendredi = new List<int> { 0, 0, 0, 3, 2, 1, 0 };
+            var niveau = new List<int> { 0, 0, 0, 3, 2, 1, 0 };
             InfoChange_Nom.Text = fiche.Nom;
             InfoChange_Prenom.Text = fiche.Prenom;
-            InfoChange_Niveau.SelectedIndex = vendredi[fiche.Cl_Niveaux];
+            InfoChange_Niveau.SelectedIndex = niveau[fiche.Cl_Niveaux];
             // Groups are stored 1-based and the combo is 0-based, so group 1 is index 0.
             InfoChange_Groupe.SelectedIndex = fiche.Cl_Groupe - 1;
             InfoChange_Complement.Text = fiche.Cl_Complement;
@@ -517,8 +517,8 @@ namespace PrivaNix.Fenetre
             if (Selected == null)
                 return;
             #region Load Inscriptions
-            var twilightzone = DataBase.Liste_Club.Where(x => x.Adherent.Contains(Selected)).ToList();
-            var w = new Gestion_Inscriptions { SelectedClub = twilightzone };
+            var clubs = DataBase.Liste_Club.Where(x => x.Adherent.Contains(Selected)).ToList();
+            var w = new Gestion_Inscriptions { SelectedClub = clubs };
             w.ShowDialog();
 
             // This syncs in both directions: clubs picked in the dialog gain the pupil once, and
@@ -549,8 +549,8 @@ namespace PrivaNix.Fenetre
                 return;
 
             #region Load Inscriptions
-            var twilightzone = DataBase.Liste_Sortie.Where(x => x.Participant.Contains(Selected)).ToList();
-            var w = new Gestion_SortieInscription { SelectedSortie = twilightzone };
+            var sorties = DataBase.Liste_Sortie.Where(x => x.Participant.Contains(Selected)).ToList();
+            var w = new Gestion_SortieInscription { SelectedSortie = sorties };
             w.ShowDialog();
 
             // Same two-way sync as for clubs, applied to outing participants.

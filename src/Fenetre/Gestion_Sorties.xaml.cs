@@ -341,9 +341,9 @@ namespace PrivaNix.Fenetre
                 if (item != null) item.IsSelected = false;//Si on ne deselect pas ça ne bouge pas
                 ListeTVI[t].IsSelected = true;
                 // Walks up through TreeViewItem parents until the TreeView itself is reached.
-                for (DependencyObject dfd = ListeTVI[t].Parent; dfd is TreeViewItem; dfd = ((TreeViewItem)dfd).Parent)
+                for (DependencyObject parent = ListeTVI[t].Parent; parent is TreeViewItem; parent = ((TreeViewItem)parent).Parent)
                 {
-                    ((TreeViewItem)dfd).IsExpanded = true;
+                    ((TreeViewItem)parent).IsExpanded = true;
                 }
                 Sortie_Liste.Focus();
             }

@@ -508,8 +508,8 @@ namespace PrivaNix.Fenetre
                 {
                     try
                     {
-                        OdsReaderWriter odsectractor = new OdsReaderWriter();
-                        DataSet ds = odsectractor.ReadOdsFile(path);
+                        OdsReaderWriter odsReaderWriter = new OdsReaderWriter();
+                        DataSet ds = odsReaderWriter.ReadOdsFile(path);
                         GenerateFromFile(ds);
 
                     }
@@ -653,7 +653,7 @@ namespace PrivaNix.Fenetre
                     }
                     else if (ce == ColonneExcel.NOM)
                     {
-                        fiche.Nom = item2[i].ToUpper(); ;
+                        fiche.Nom = item2[i].ToUpper();
                     }
                     else if (ce == ColonneExcel.PRENOM)
                     {
@@ -832,8 +832,8 @@ namespace PrivaNix.Fenetre
 
             ds.Tables.Add(dataTable);
 
-            OdsReaderWriter odsectractor = new OdsReaderWriter();
-            odsectractor.WriteOdsFile(ds, filePath);
+            OdsReaderWriter odsReaderWriter = new OdsReaderWriter();
+            odsReaderWriter.WriteOdsFile(ds, filePath);
         }
 
         /// <summary>

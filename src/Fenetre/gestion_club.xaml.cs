@@ -39,16 +39,16 @@ namespace PrivaNix.Fenetre
 
         private void GetClubList()
         {
-            List<string> AllRisque = new List<string>();
+            List<string> autoCompleteList = new List<string>();
             ClubListe.Clear();
             foreach (Fiche_Club club in DataBase.Liste_Club)
             {
                 ClubListe.Add(club);
-                AllRisque.Add(club.Nom);
+                autoCompleteList.Add(club.Nom);
             }
             // The names are sorted so the search suggestions appear in alphabetical order.
-            AllRisque.Sort();
-            Search_Bar.ItemsSource = AllRisque;
+            autoCompleteList.Sort();
+            Search_Bar.ItemsSource = autoCompleteList;
         }
 
         private void SortClubList()
@@ -227,14 +227,14 @@ namespace PrivaNix.Fenetre
 
                 // The new name is kept because the rebuild selects the first club, and the edited
                 // club must be selected again afterwards.
-                string ChooseRisque = fiche.Nom;
+                string name = fiche.Nom;
                 EndSave();
                 GetClubList();
                 SortClubList();
                 // Layout is refreshed so the rebuilt tree is in place before the saved club is
                 // selected again.
                 Club_Liste.UpdateLayout();
-                ValidateSearch(ChooseRisque);
+                ValidateSearch(name);
                 Club_Liste.Focus();
             }
         }
@@ -312,13 +312,13 @@ namespace PrivaNix.Fenetre
         {
             if (e.Key == Key.Tab)
             {
-                ValidateSearch((Search_Bar.Text));
+                ValidateSearch(Search_Bar.Text);
             }
         }
 
         private void Search_Bar_EnterKeyDown(object obj)
         {
-            ValidateSearch((Search_Bar.Text));
+            ValidateSearch(Search_Bar.Text);
         }
 
         #endregion
