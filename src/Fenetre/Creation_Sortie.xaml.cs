@@ -23,7 +23,6 @@ namespace PrivaNix.Fenetre
         /// </summary>
         private bool loaded = false;
 
-        private DateTime date = new DateTime();
         /// <summary>
         /// Keeps the last value TryParse wrote, which is 0 after a failed parse, so an invalid
         /// amount is saved as 0.

@@ -646,7 +646,7 @@ namespace PrivaNix.File
                         CreateCard_FB(canv, list[i], ci, pos_x, pos_y, recto);
                         if (x_card == PAGE_NB_H_CARD - 1 && y_card == PAGE_NB_V_CARD - 1)
                         {
-                            recto = !recto; ;
+                            recto = !recto;
                             if (!recto)
                                 i = depage - 1;
                             else
@@ -796,11 +796,10 @@ namespace PrivaNix.File
             // Up to 12 club names per column. The number of columns is ceil(count / 12), and they
             // share the 223 pt width: 13 clubs give 2 columns of 111.5 pt.
             int len = 12; //Nombre par case
-            int Nbversion = (clubs_eleve.Count + len - 1) / len;
-            int NbversionFormat = System.Math.Min(clubs_eleve.Count, len);
+            int nbColonnes = (clubs_eleve.Count + len - 1) / len;
             for (int i = 0; i < clubs_eleve.Count; i++)
             {
-                float posx = x + 10 + ((i / len) * (223f / (Nbversion)));
+                float posx = x + 10 + ((i / len) * (223f / nbColonnes));
                 float posy = y - 27 - 13 * (i % len);
                 // The square colour comes from the club's index, the same index that colours its
                 // timetable slots on the other layouts.
@@ -881,11 +880,10 @@ namespace PrivaNix.File
             // The legend under the timetable holds 3 names per column, in the 30 pt below the
             // grid.
             int len = 3; //Nombre par case
-            int Nbversion = (clubs_eleve.Count + len - 1) / len;
-            int NbversionFormat = System.Math.Min(clubs_eleve.Count, len);
+            int nbColonnes = (clubs_eleve.Count + len - 1) / len;
             for (int i = 0; i < clubs_eleve.Count; i++)
             {
-                float posx = x + 10 + ((i / len) * (223f / (Nbversion)));
+                float posx = x + 10 + ((i / len) * (223f / nbColonnes));
                 float posy = y - 127 - 10 * (i % len);
                 canvas.SetColorFill(BASECOLOR_HORAIRE[(i)%BASECOLOR_HORAIRE.Length]);
                 canvas.Rectangle(posx + 2, posy + 2, 6, 6);
@@ -1238,11 +1236,10 @@ namespace PrivaNix.File
                 }
             }
             int len = 3; //Nombre par case
-            int Nbversion = (clubs_eleve.Count + len - 1) / len;
-            int NbversionFormat = System.Math.Min(clubs_eleve.Count, len);
+            int nbColonnes = (clubs_eleve.Count + len - 1) / len;
             for (int i = 0; i < clubs_eleve.Count; i++)
             {
-                float posx = x + 10 + ((i / len) * (223f / (Nbversion)));
+                float posx = x + 10 + ((i / len) * (223f / nbColonnes));
                 float posy = y - 127 - 10 * (i % len);
                 canvas.SetColorFill(BASECOLOR_HORAIRE[(i) % BASECOLOR_HORAIRE.Length]);
                 canvas.Rectangle(posx + 2, posy + 2, 6, 6);
